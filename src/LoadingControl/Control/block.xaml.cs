@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace LoadingControl.Control
+{
+    public partial class Block : UserControl
+    {
+        /// <summary>
+        /// Loads the empty grid declared for this block in its XAML.
+        /// </summary>
+        public Block()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

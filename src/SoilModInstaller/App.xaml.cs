@@ -1,0 +1,5 @@
+namespace SoilModInstaller {
+    public partial class App : System.Windows.Application
+    {
+    }
+}
