@@ -34,13 +34,18 @@ namespace SoilModInstaller
         {
 
         }
+        public Map(string pfad)
+        {
+            Pfad = pfad;
+            Run();
+        }
+
         /// <summary>
         /// The order is fixed: file entries must be in the line list before the ID scan, and
         /// placeholders must be replaced before the material and foliage lines are inserted.
         /// </summary>
-        public Map(string pfad)
+        public void Run()
         {
-            Pfad = pfad;
             lzeile = new List<string>();
             lmaterialassets = new List<string>();
             lfileassets = new List<string>();
@@ -53,11 +58,6 @@ namespace SoilModInstaller
             InsertMaterialAssets();
             InsertFoliageAssets();
             WriteMap();
-        }
-
-        public void Run()
-        {
-
         }
 
         /// <summary>

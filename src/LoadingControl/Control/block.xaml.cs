@@ -5,7 +5,7 @@ namespace LoadingControl.Control
     public partial class Block : UserControl
     {
         /// <summary>
-        /// Loads the empty grid declared for this block in its XAML.
+        /// Loads the small filled grid, one dot of the animation, declared for this block in its XAML.
         /// </summary>
         public Block()
         {
