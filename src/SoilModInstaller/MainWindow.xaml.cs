@@ -87,14 +87,25 @@ namespace SoilModInstaller
             }
             try
             {
-                // The source path is relative, so it resolves against the process working
-                // directory. Any copy failure, including an earlier install's files, is swallowed
-                // and patching still runs.
-                DirectoryCopy(@"fmcSoilManagement", file + @"\map\fmcSoilManagement", true);
+                // The source folder lies beside the program. A copy failure, including an earlier
+                // install's files, is shown and the map is not patched.
+                DirectoryCopy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "fmcSoilManagement"), file + @"\map\fmcSoilManagement", true);
             }
-            catch { }
-            // Constructing the map runs the whole patch and overwrites the map file in place.
-            map = new Map(file+@"\map\map01.i3d");
+            catch (Exception ex)
+            {
+                lStatus.Content = "Fehler beim Kopieren: " + ex.Message;
+                return;
+            }
+            try
+            {
+                // Constructing the map runs the whole patch and overwrites the map file in place.
+                map = new Map(file+@"\map\map01.i3d");
+            }
+            catch (Exception ex)
+            {
+                lStatus.Content = "Fehler beim Patchen der Map: " + ex.Message;
+                return;
+            }
             lStatus.Content = "Fertig";
         }
     }

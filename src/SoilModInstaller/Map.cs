@@ -79,7 +79,7 @@ namespace SoilModInstaller
         /// </summary>
         private void ReadAdditionalData()
         {
-            reader = new StreamReader("FileAssets.txt");
+            reader = new StreamReader(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "FileAssets.txt"));
             string zeile = reader.ReadLine();
             while (zeile != null)
             {
@@ -88,7 +88,7 @@ namespace SoilModInstaller
             }
             reader.Close();
 
-            reader = new StreamReader("MaterialAssets.txt");
+            reader = new StreamReader(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "MaterialAssets.txt"));
             zeile = reader.ReadLine();
             while (zeile != null)
             {
@@ -97,7 +97,7 @@ namespace SoilModInstaller
             }
             reader.Close();
 
-            reader = new StreamReader("FoliageLayers.txt");
+            reader = new StreamReader(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "FoliageLayers.txt"));
             zeile = reader.ReadLine();
             while (zeile != null)
             {

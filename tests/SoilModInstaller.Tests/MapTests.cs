@@ -6,7 +6,7 @@ using Xunit;
 namespace SoilModInstaller.Tests
 {
     /// <summary>
-    /// Runs Map as MainWindow does: the data files are read from the working directory.
+    /// Runs Map as MainWindow does: the data files are read from the program's folder.
     /// </summary>
     public class MapTests : IDisposable
     {
@@ -40,7 +40,6 @@ namespace SoilModInstaller.Tests
 
         public void Dispose()
         {
-            Directory.SetCurrentDirectory(programmOrdner);
             Directory.Delete(ordner, true);
         }
 
@@ -52,7 +51,6 @@ namespace SoilModInstaller.Tests
         [Fact]
         public void PatchesMapWithShippedDataAndIdsOfMap()
         {
-            Directory.SetCurrentDirectory(programmOrdner);
             new Map(pfad);
 
             string[] zeilen = File.ReadAllLines(pfad);
@@ -81,14 +79,19 @@ namespace SoilModInstaller.Tests
         [Fact]
         public void MissingDataFileThrowsAndLeavesMapUnwritten()
         {
-            File.Copy(Path.Combine(programmOrdner, "FileAssets.txt"), Path.Combine(ordner, "FileAssets.txt"));
-            File.Copy(Path.Combine(programmOrdner, "MaterialAssets.txt"), Path.Combine(ordner, "MaterialAssets.txt"));
-            Directory.SetCurrentDirectory(ordner);
-
-            Map map = new Map();
-            map.Pfad = pfad;
-            Assert.Throws<FileNotFoundException>(() => map.Run());
-            Assert.Equal(map01, File.ReadAllLines(pfad));
+            string foliage = Path.Combine(programmOrdner, "FoliageLayers.txt");
+            File.Move(foliage, Path.Combine(ordner, "FoliageLayers.txt"));
+            try
+            {
+                Map map = new Map();
+                map.Pfad = pfad;
+                Assert.Throws<FileNotFoundException>(() => map.Run());
+                Assert.Equal(map01, File.ReadAllLines(pfad));
+            }
+            finally
+            {
+                File.Move(Path.Combine(ordner, "FoliageLayers.txt"), foliage);
+            }
         }
     }
 }
