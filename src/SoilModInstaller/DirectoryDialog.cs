@@ -16,8 +16,7 @@ namespace SoilModInstaller
 		public static System.Windows.Forms.IWin32Window GetIWin32Window(this System.Windows.Media.Visual visual)
 		{
 			var source = PresentationSource.FromVisual(visual) as HwndSource;
-			System.Windows.Forms.IWin32Window win = new OldWindow(source.Handle);
-			return win;
+			return new OldWindow(source.Handle);
 		}
 
 
